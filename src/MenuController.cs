@@ -22,8 +22,8 @@ public class MenuController : MonoBehaviour {
         locks = new ArrayList();
         
         // Lock x is hidden when levelsCompleted >= x, so lock 0 is always hidden. With 2 levels
-        // completed, locks 0, 1 and 2 are hidden. The loop stops before the last child.
-        for (int x = 0; x < locksParent.transform.childCount-1; x++) {
+        // completed, locks 0, 1 and 2 are hidden.
+        for (int x = 0; x < locksParent.transform.childCount; x++) {
             Transform t = locksParent.transform.GetChild(x);
             locks.Add(t.gameObject);
             if (levelsCompleted >= x)

@@ -46,6 +46,7 @@ public class JobsTests
         Assert.Contains("loadingText: Loading |", views[3]);
         Assert.Contains("panels: LoadingPanel", views[4]);
         Assert.EndsWith("panels: MainPanel | locks: lock2", views[5]);
+        Assert.EndsWith("locks: none", Play(string.Empty, 2)[0]);
     }
 
     [Fact]
