@@ -215,7 +215,7 @@ namespace UnityEngine
     /// </summary>
     public static class Engine
     {
-        public const float FrameTime = 0.02f;
+        private const float FrameTime = 0.02f;
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static int pendingLevel = -1;
         private static readonly List<(decimal due, MonoBehaviour target, string method)> invokes = new List<(decimal, MonoBehaviour, string)>();
