@@ -138,7 +138,8 @@ public class GameController : MonoBehaviour
 			GamePanel.SetActive(false);
 			Invoke("ShowGameComplete",1);
 			//Store Data
-			PlayerPrefs.SetInt("LevelsCompleted",LevelNumber+1);
+			if(LevelNumber+1 > LevelsCompleted)
+				PlayerPrefs.SetInt("LevelsCompleted",LevelNumber+1);
 		}
 		//Check cehckpoints
 		else

@@ -135,6 +135,9 @@ public class JobsTests
         Assert.Equal(1, PlayerPrefs.GetInt("LevelsCompleted", 0));
         Assert.Contains("panels: none", views[11]);
         Assert.Contains("panels: GameCompletePanel", views[12]);
+        // Replaying an earlier level keeps the progress already made.
+        Play(string.Format(StartLevel, 0) + PassCheckPoints, 2);
+        Assert.Equal(2, PlayerPrefs.GetInt("LevelsCompleted", 0));
     }
 
     [Fact]
