@@ -16,7 +16,7 @@ public class CheckPointController : MonoBehaviour
 				// Radius is 4 world units, checked against every layer.
 				Collider[] hitCollider = Physics.OverlapSphere (transform.position, 4);
 				
-				for (int i = 0; i<(hitCollider.Length); i += 1) {
+				for (int i = 0; i<hitCollider.Length; i += 1) {
 						st = hitCollider [i].gameObject.name;
 						print(st);
 						if (hitCollider [i].gameObject.tag == "CarCollider" || hitCollider [i].gameObject.name == "base") {

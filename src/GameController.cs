@@ -116,9 +116,9 @@ public class GameController : MonoBehaviour
 		// For 125.37 seconds left this gives 2, 5 and 37, which shows as 02:05:37.
 		int fraction = (int)((decimal)timeRemaining % 1 * 100);
 		//Show Time
-		timerText.text = string.Empty+minutes.ToString("D2")+":"+seconds.ToString("D2")+":"+fraction.ToString("D2");
+		timerText.text = minutes.ToString("D2")+":"+seconds.ToString("D2")+":"+fraction.ToString("D2");
 		//SHow Check Points
-		checkPointsText.text = string.Empty+checkPointsDone+"/"+totalNumberOfCheckPoints;
+		checkPointsText.text = checkPointsDone+"/"+totalNumberOfCheckPoints;
 		//Check for game Over
 		if(timeRemaining<=0)
         {
