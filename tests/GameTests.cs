@@ -8,9 +8,9 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// One test a job of ../shared/JOBS.md, each typed into the player as a person would.
+/// Plays the game through the player, each test typed in as a person would.
 /// </summary>
-public class JobsTests
+public class GameTests
 {
     private const string StartLevel = "loadLevel {0}\nwait 5\nwait 3\nShowGamePanel\n";
     private const string PassCheckPoints = "car 0 0 20\nwait 0.1\ncar 0 0 40\nwait 0.1\ncar 0 0 60\nwait 0.1\n";
